@@ -2,6 +2,7 @@
 
 using System;
 using System.Data;
+using System.Globalization;
 using System.Windows.Forms;
 using Fentetra.Domain;
 using Microsoft.Win32;
@@ -73,6 +74,24 @@ namespace Fentetra.WinMobile
                     // in that case too.
                     ShowTermsConditionsForm();
                 }
+
+                // The first start only records the date; later starts remind after 60 days.
+                string lastCheck = null;
+                try
+                {
+                    lastCheck = RegistryUtil.GetStringValue(Util.RegistryKeys.LastCheckLatestVersion);
+                }
+                catch (RegistryKeyNotFoundException)
+                {
+                }
+                if (string.IsNullOrEmpty(lastCheck))
+                {
+                    SaveLastCheckForLatestVersion();
+                }
+                else
+                {
+                    CheckForLatestVersionReminder(DateTime.Parse(lastCheck, CultureInfo.InvariantCulture));
+                }
             }
             catch (RegistryKeyNotFoundException)
             {
@@ -96,7 +115,13 @@ namespace Fentetra.WinMobile
                 {
                     MessageBox.Show("There is a new version of the application available. Please 'Check for updates'");
                 }
+                SaveLastCheckForLatestVersion();
             }
+        }
+
+        private static void SaveLastCheckForLatestVersion()
+        {
+            RegistryUtil.SaveValue(Util.RegistryKeys.LastCheckLatestVersion, DateTime.Now.ToString(CultureInfo.InvariantCulture));
         }
 
         /// <summary>
@@ -153,14 +178,14 @@ namespace Fentetra.WinMobile
             }
             try
             {
-                SpotCacheDays = RegistryUtil.GetDoubleValue(Util.RegistryKeys.SpotId);
+                SpotCacheDays = RegistryUtil.GetDoubleValue(Util.RegistryKeys.SpotCacheDays);
             }
             catch
             {
             }
             try
             {
-                ForecastCacheHours = RegistryUtil.GetDoubleValue(Util.RegistryKeys.SpotId);
+                ForecastCacheHours = RegistryUtil.GetDoubleValue(Util.RegistryKeys.ForecastCacheHours);
             }
             catch
             {
@@ -198,6 +223,9 @@ namespace Fentetra.WinMobile
             TouchGui.TouchGuiForm form = null;
             try
             {
+                // GotFocus is not raised again when a form opened from here closes (under Mono), so
+                // the settings are read afresh before they are handed on.
+                SetPropertyValuesFromRegistry();
                 form = new TouchGui.TouchGuiForm(TouchGuiForm.Display.Spots, Username, Password, SpotCacheDays, ForecastCacheHours, MapProvider, ProAccount);
                 form.Owner = this;
                 form.Show();
@@ -241,6 +269,7 @@ namespace Fentetra.WinMobile
             TouchGui.TouchGuiForm form = null;
             try
             {
+                SetPropertyValuesFromRegistry();
                 form = new TouchGui.TouchGuiForm(TouchGuiForm.Display.Favourites,
                                                  Username, Password, SpotCacheDays, ForecastCacheHours, MapProvider,
                                                  ProAccount);

@@ -6,7 +6,7 @@ namespace Fentetra.Service
     /// </summary>
     public class ServiceBase
     {
-        internal const string API_URL = "https://www.forecast.example:444/int/jsonapi.php";
+        internal static readonly string API_URL = System.Environment.GetEnvironmentVariable("FENTETRA_API_URL") ?? "https://www.forecast.example:444/int/jsonapi.php";
         /// <summary>
         /// Cache lifetimes, each in the unit its name gives. Days are used for reference lists,
         /// hours for forecasts, minutes for the app version.

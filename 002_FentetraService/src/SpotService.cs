@@ -72,7 +72,7 @@ namespace Fentetra.Service
         /// A cacheTimespanHours of -1 means the default of CACHE_TIMESPAN_HOURS. The cache file is
         /// keyed by spot id only, so a stored forecast is returned whatever credentials are passed.
         /// </summary>
-        public static SpotForecast GetForecast(int spotId, string username, string password, int cacheTimespanHours)
+        public static SpotForecast GetForecast(int spotId, string username, string password, double cacheTimespanHours)
         {
             bool isFromCache = true;
 

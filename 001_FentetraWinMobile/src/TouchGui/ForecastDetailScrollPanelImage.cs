@@ -56,7 +56,6 @@ namespace Fentetra.WinMobile.TouchGui
 			int y = Rectangle.Y + 20 + ScrollTop;
 			Graphics grp = g;
 			grp.DrawImage(this.forecastBitmap, x, y, new Rectangle(0, 0, forecastRectangle.X + 80, forecastRectangle.Y + 80), System.Drawing.GraphicsUnit.Pixel);
-			grp.Dispose();
 		}
 
 		public override void MouseUp(Point p)

@@ -556,7 +556,7 @@ namespace Fentetra.WinMobile.TouchGui
                     Common.Instance.ScreenFactor,
                     Common.Instance.ClientRectangle,
                     1,
-                    SpotService.GetForecast(spotDetailDialog.Spot.id_spot, this.Username, this.Password, WinMobile.Util.RegistryUtil.GetIntValue(WinMobile.Util.RegistryKeys.ForecastCacheHours)));
+                    SpotService.GetForecast(spotDetailDialog.Spot.id_spot, this.Username, this.Password, this.ForecastCacheHours));
 
                 dialogStack.Add(forecastDetailDialog);
 
@@ -607,8 +607,11 @@ namespace Fentetra.WinMobile.TouchGui
                         getSpotCache = string.Format("GetSpot-{0}.txt", detailDialog.Spot.id_spot);
                         // Both map images are keyed by index, spot id and MapProvider, so they are
                         // cleared only from the spot detail view, along with the spot file.
-                        getMap1Cache = string.Format("map{0}-{1}-{2}.bmp", 1, detailDialog.Spot.id_spot, this.MapProvider);
-                        getMap2Cache = string.Format("map{0}-{1}-{2}.bmp", 2, detailDialog.Spot.id_spot, this.MapProvider);
+                        // As SpotDetailScrollPanel names them: any setting but Googlemaps, or none,
+                        // means Openstreetmap.
+                        string mapProvider = string.Equals(this.MapProvider, "Googlemaps", System.StringComparison.OrdinalIgnoreCase) ? "Googlemaps" : "Openstreetmap";
+                        getMap1Cache = string.Format("map{0}-{1}-{2}.bmp", 1, detailDialog.Spot.id_spot, mapProvider);
+                        getMap2Cache = string.Format("map{0}-{1}-{2}.bmp", 2, detailDialog.Spot.id_spot, mapProvider);
                     }
 
                     // Only a detail view on top yields a file name. For a list view, nothing is
