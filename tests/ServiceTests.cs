@@ -39,7 +39,7 @@ namespace Fentetra.Tests
         [Fact]
         public void CallsForACallerGiveSpotsFavouritesForecastXmlAndVersion()
         {
-            Assert.Equal(11, SpotService.GetSpotList().Count);
+            Assert.Equal(15, SpotService.GetSpotList().Count);
             Assert.Equal(new[] { 1001, 1201 }, SpotService.GetFavouriteSpots("demo", "demo123").Select(s => s.id_spot));
 
             var xml = SpotService.GetForecastXml(1001, "demo", "demo123");

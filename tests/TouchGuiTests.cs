@@ -120,7 +120,7 @@ namespace Fentetra.Tests
             TestEnvironment.Press(form, Keys.Down);
             TestEnvironment.Press(form, Keys.Down);
             TestEnvironment.Press(form, Keys.Enter);
-            Assert.Equal("Portugal : Spots: 3", Top(form).Text);
+            Assert.Equal("Portugal : Spots: 7", Top(form).Text);
 
             TestEnvironment.Call(form, "menuItemHome_Click", null, EventArgs.Empty);
             Assert.True(form.IsDisposed);
