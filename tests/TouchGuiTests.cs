@@ -53,6 +53,19 @@ namespace Fentetra.Tests
             return new Point(20 * Factor, HeaderHeight + line * RowHeight + RowHeight / 2);
         }
 
+        /// <summary>
+        /// A spot's maps load on a worker thread; waiting for it keeps its cache files out of the
+        /// next test.
+        /// </summary>
+        private static void WaitForMaps(Dialog detail)
+        {
+            var panel = TestEnvironment.Get<SpotDetailScrollPanel>(detail, "detailScrollPanel");
+            for (int i = 0; i < 200 && TestEnvironment.Get<bool>(panel, "loadingImage"); i++)
+            {
+                System.Threading.Thread.Sleep(50);
+            }
+        }
+
         [Fact]
         public void DialogListSelectsTheTappedLineScrollsByDragAndMovesWithTheKeys()
         {
@@ -99,6 +112,7 @@ namespace Fentetra.Tests
             Drag(form, Row(1), Row(1));
             var detail = (SpotDetailDialog)Top(form);
             Assert.Equal("Wijk aan Zee", detail.Spot.spotname);
+            WaitForMaps(detail);
 
             // A swipe to the left on the map shows the wider map.
             var panel = TestEnvironment.Get<SpotDetailScrollPanel>(detail, "detailScrollPanel");
@@ -140,6 +154,7 @@ namespace Fentetra.Tests
             TestEnvironment.Press(form, Keys.Enter);
             TestEnvironment.Press(form, Keys.Enter);
             Assert.Equal("Peniche", ((SpotDetailDialog)Top(form)).Spot.spotname);
+            WaitForMaps(Top(form));
 
             TestEnvironment.Call(form, "menuItemForecast_Click", null, EventArgs.Empty);
             var forecastDialog = (ForecastDetailDialog)Top(form);
