@@ -24,6 +24,10 @@ namespace Fentetra.Tests
 
         static TestEnvironment()
         {
+            // Windows Forms opens the display first and keeps it for the run: the drawing library
+            // opens and closes connections of its own, and when the last client leaves, the X
+            // server resets, which can refuse the display to a form opened just then.
+            Application.DoEvents();
             Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Path.GetTempPath(), "fentetra-tests-" + Guid.NewGuid().ToString("N")));
             string folder = Path.GetDirectoryName(typeof(TestEnvironment).Assembly.Location);
             Server = new ApiServer(Path.Combine(folder, "data.json"), 0);
