@@ -40,6 +40,7 @@ namespace Fentetra.Tests
         public void CallsForACallerGiveSpotsFavouritesForecastXmlAndVersion()
         {
             Assert.Equal(15, SpotService.GetSpotList().Count);
+            Assert.Empty(SpotService.GetFavouriteSpots("free", "free123"));
             Assert.Equal(new[] { 1001, 1201 }, SpotService.GetFavouriteSpots("demo", "demo123").Select(s => s.id_spot));
 
             var xml = SpotService.GetForecastXml(1001, "demo", "demo123");
@@ -74,12 +75,12 @@ namespace Fentetra.Tests
             ModifyFavouriteSpotResult added = SpotService.AddFavouriteSpot(1003, "demo", "demo123");
             Assert.Contains("Scheveningen", added.message);
             // As TouchGuiForm does after adding or removing.
-            Cache.Clear("GetFavouriteAndCustomSpots.txt");
+            Cache.Clear("GetFavouriteAndCustomSpots-demo.txt");
             Assert.Contains(1003, SpotService.GetFavouriteAndCustomSpots("demo", "demo123").Select(s => s.id_spot));
 
             ModifyFavouriteSpotResult removed = SpotService.RemoveFavouriteSpot(1003, "demo", "demo123");
             Assert.Contains("removed", removed.message);
-            Cache.Clear("GetFavouriteAndCustomSpots.txt");
+            Cache.Clear("GetFavouriteAndCustomSpots-demo.txt");
             Assert.DoesNotContain(1003, SpotService.GetFavouriteAndCustomSpots("demo", "demo123").Select(s => s.id_spot));
         }
     }

@@ -188,7 +188,12 @@ namespace Fentetra.Tests
             TouchGuiForm form = Open("menuItemFavouriteSpots_Click", main);
             Assert.Equal("No favourite spots saved.", ((DialogList<Spot>)Top(form)).DialogListItems.Single().spotname);
 
-            // Logged in (as the Login form stores it) while the main form stays open.
+            // Logged in (as the Login form stores it) while the main form stays open: first a user
+            // with no favourites, then one with some.
+            RegistryUtil.SaveValue(RegistryKeys.Username, "free");
+            RegistryUtil.SaveEncryptedValue(RegistryKeys.Password, "free123");
+            form = Open("menuItemFavouriteSpots_Click", main);
+            Assert.Equal("No favourite spots saved.", ((DialogList<Spot>)Top(form)).DialogListItems.Single().spotname);
             RegistryUtil.SaveValue(RegistryKeys.Username, "demo");
             RegistryUtil.SaveEncryptedValue(RegistryKeys.Password, "demo123");
             form = Open("menuItemFavouriteSpots_Click", main);

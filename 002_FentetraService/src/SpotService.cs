@@ -111,13 +111,14 @@ namespace Fentetra.Service
         
         public static List<Spot> GetFavouriteAndCustomSpots(string username, string password) 
         {
-            // There is one cache file regardless of username, so whatever list is stored is
-            // returned to any caller until it expires.
-            string cachedJson = Cache.Get("GetFavouriteAndCustomSpots.txt", TimeSpan.FromDays(CACHE_TIMESPAN_DAYS));
+            // One cache file a username (escaped, so it stays a file in the cache folder), so a
+            // list is returned only to the user it was fetched for.
+            string cachedFileName = string.Format("GetFavouriteAndCustomSpots-{0}.txt", EscapeQueryValue(username));
+            string cachedJson = Cache.Get(cachedFileName, TimeSpan.FromDays(CACHE_TIMESPAN_DAYS));
             if (string.IsNullOrEmpty(cachedJson))
             {
                 cachedJson = JsonUtil.GetJsonResponse(string.Format("{0}?client=winmobile&q=fc_spots&username={1}&password={2}", API_URL, EscapeQueryValue(username), EscapeQueryValue(password)));
-                Cache.Add("GetFavouriteAndCustomSpots.txt", cachedJson);
+                Cache.Add(cachedFileName, cachedJson);
             }
             
             SpotCollection spots = JsonConvert.DeserializeObject<SpotCollection>(cachedJson) ?? new SpotCollection();
@@ -128,12 +129,13 @@ namespace Fentetra.Service
         public static List<Spot> GetFavouriteSpots(string username, string password)
         {
             // Kept in a separate file from GetFavouriteAndCustomSpots, so the two lists expire
-            // independently.
-            string cachedJson = Cache.Get("GetFavouriteSpots.txt", TimeSpan.FromDays(CACHE_TIMESPAN_DAYS));
+            // independently; one file a username, as there.
+            string cachedFileName = string.Format("GetFavouriteSpots-{0}.txt", EscapeQueryValue(username));
+            string cachedJson = Cache.Get(cachedFileName, TimeSpan.FromDays(CACHE_TIMESPAN_DAYS));
             if (string.IsNullOrEmpty(cachedJson))
             {
                 cachedJson = JsonUtil.GetJsonResponse(string.Format("{0}?client=winmobile&q=f_spots&username={1}&password={2}", API_URL, EscapeQueryValue(username), EscapeQueryValue(password)));
-                Cache.Add("GetFavouriteSpots.txt", cachedJson);
+                Cache.Add(cachedFileName, cachedJson);
             }
 
             SpotCollection spots = JsonConvert.DeserializeObject<SpotCollection>(cachedJson) ?? new SpotCollection();

@@ -422,9 +422,9 @@ namespace Fentetra.WinMobile.TouchGui
                 if (!string.IsNullOrEmpty(Username))
                 {
                     ModifyFavouriteSpotResult result = SpotService.AddFavouriteSpot(spot.id_spot, Username, Password);
-                    // Drops the cached favourites file so the next favourites list is fetched
-                    // again with the change.
-                    Cache.Clear("GetFavouriteAndCustomSpots.txt");
+                    // Drops this user's cached favourites file (as SpotService names it) so the
+                    // next favourites list is fetched again with the change.
+                    Cache.Clear(string.Format("GetFavouriteAndCustomSpots-{0}.txt", System.Uri.EscapeDataString(Username)));
                     MessageBox.Show(result.message, spot.spotname);
                 }
                 else
@@ -446,7 +446,7 @@ namespace Fentetra.WinMobile.TouchGui
                 if (!string.IsNullOrEmpty(Username))
                 {
                     ModifyFavouriteSpotResult result = SpotService.RemoveFavouriteSpot(spot.id_spot, Username, Password);
-                    Cache.Clear("GetFavouriteAndCustomSpots.txt");
+                    Cache.Clear(string.Format("GetFavouriteAndCustomSpots-{0}.txt", System.Uri.EscapeDataString(Username)));
                     MessageBox.Show(result.message, spot.spotname);
                 }
                 else
