@@ -8,6 +8,7 @@ using Fentetra.Service.Util;
 using Fentetra.WinMobile;
 using Fentetra.WinMobile.TouchGui;
 using Fentetra.WinMobile.Util;
+using Newtonsoft.Json.Linq;
 using TouchUI;
 using Xunit;
 
@@ -97,6 +98,21 @@ namespace Fentetra.Tests
         [Fact]
         public void ListSpotsBrowsesAreasCountriesRegionsAndSpotsToADetailAndBack()
         {
+            // On a phone whose language writes a comma as the decimal separator.
+            System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("nl-NL");
+            try
+            {
+                BrowseSpots();
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        private static void BrowseSpots()
+        {
             TouchGuiForm form = Open("menuItemListSpots_Click");
             Assert.Equal("Geographic Areas: 3", Top(form).Text);
 
@@ -116,6 +132,7 @@ namespace Fentetra.Tests
 
             // A swipe to the left on the map shows the wider map.
             var panel = TestEnvironment.Get<SpotDetailScrollPanel>(detail, "detailScrollPanel");
+            Assert.Contains("lat=52.493&lon=4.589&", TestEnvironment.Get<string>(panel, "mapPic1"));
             int width = detail.Rectangle.Width;
             Drag(form, new Point(width * 9 / 10, HeaderHeight + 10), new Point(width / 10, HeaderHeight + 10));
             Assert.Equal(1, TestEnvironment.Get<int>(panel, "currentImage"));
@@ -171,6 +188,25 @@ namespace Fentetra.Tests
                 // The first wind speed cell: third row, right of the 165 px title.
                 Color expected = ColourUtil.HexStringToColor(ColourUtil.GetRGBWind(gfs.Windspeed.First().Value));
                 Assert.Equal(expected.ToArgb(), bitmap.GetPixel(168, 83).ToArgb());
+            }
+
+            // With a wave model of three hours last, the wider tables above it and the third table
+            // (below three screens' height) are still drawn whole.
+            JObject json = JObject.Parse(Fentetra.Service.Cache.Get("GetForecast-1201.txt", TimeSpan.FromHours(1)));
+            foreach (JProperty hour in json["forecast"]["10"].Children<JProperty>().Where(p => p.Value is JObject).SelectMany(p => p.Value.Children<JProperty>().Skip(3)).ToList())
+            {
+                hour.Remove();
+            }
+            var forecastPanel = new ForecastDetailScrollPanelImage(1, new Rectangle(0, 0, 240, 296), new SpotForecast(json));
+            using (var bitmap = new Bitmap(800, 1400))
+            using (Graphics g = Graphics.FromImage(bitmap))
+            {
+                g.Clear(Color.Magenta);
+                forecastPanel.Paint(g);
+                // The eighth wind speed cell of GFS, and the title cell of the wave model's first row.
+                Color expected = ColourUtil.HexStringToColor(ColourUtil.GetRGBWind(gfs.Windspeed.Last().Value));
+                Assert.Equal(expected.ToArgb(), bitmap.GetPixel(15 + 448, 20 + 83).ToArgb());
+                Assert.Equal(Color.WhiteSmoke.ToArgb(), bitmap.GetPixel(15 + 3, 20 + 913).ToArgb());
             }
 
             TestEnvironment.Press(form, Keys.Back);

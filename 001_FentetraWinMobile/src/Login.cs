@@ -165,9 +165,12 @@ namespace Fentetra.WinMobile
             	textBoxPassword.Text = RegistryUtil.GetEncryptedValue(RegistryKeys.Password);
 
                 // Revalidates the stored credentials on every open so the pro label reflects the
-                // current account state.
-                Domain.User user = UserService.GetUser(textBoxUsername.Text, textBoxPassword.Text);
-                labelProAccount.Text = "Pro Account: " + user.pro;
+                // current account state. After Clear the stored username is empty: nothing to check.
+                if (textBoxUsername.Text.Length > 0)
+                {
+                    Domain.User user = UserService.GetUser(textBoxUsername.Text, textBoxPassword.Text);
+                    labelProAccount.Text = "Pro Account: " + user.pro;
+                }
             }catch (RegistryKeyNotFoundException) {}
             catch (Exception ex)
             {

@@ -162,25 +162,26 @@ namespace Fentetra.WinMobile
         public Setttings()
         {
             InitializeComponent();
-            // On first run, the cache durations read as 0 but Map throws. That happens before any
-            // combo box is set, so all three stay unselected.
+            // On first run, the cache durations read as 0 but Map throws. The values read before
+            // that are kept, and the combo boxes are set after the reads, so each shows its value
+            // (or the first item).
             try
             {
                 forecastCacheHours = RegistryUtil.GetDoubleValue(RegistryKeys.ForecastCacheHours);
                 spotCacheDays = RegistryUtil.GetDoubleValue(RegistryKeys.SpotCacheDays);
                 mapProvider = RegistryUtil.GetStringValue(RegistryKeys.Map);
-
-                // Invariant formatting makes 0.5 become "0.5", which matches the combo box item
-                // text.
-                ComboBoxSetSelectedValue(comboBoxForecastCacheHours, forecastCacheHours.ToString(CultureInfo.InvariantCulture));
-                ComboBoxSetSelectedValue(comboBoxSpotCacheDays, spotCacheDays.ToString(CultureInfo.InvariantCulture));
-                // This match is case-sensitive, unlike the provider check in
-                // SpotDetailScrollPanel.
-                ComboBoxSetSelectedValue(comboBoxMapProvider, mapProvider);
             }
             catch (RegistryKeyNotFoundException)
             {
             }
+
+            // Invariant formatting makes 0.5 become "0.5", which matches the combo box item
+            // text.
+            ComboBoxSetSelectedValue(comboBoxForecastCacheHours, forecastCacheHours.ToString(CultureInfo.InvariantCulture));
+            ComboBoxSetSelectedValue(comboBoxSpotCacheDays, spotCacheDays.ToString(CultureInfo.InvariantCulture));
+            // This match is case-sensitive, unlike the provider check in
+            // SpotDetailScrollPanel.
+            ComboBoxSetSelectedValue(comboBoxMapProvider, mapProvider);
         }
 
         /// <summary>

@@ -163,9 +163,14 @@ namespace Fentetra.WinMobile.TouchGui
 
                 if(border > 0)
                 {
-                    gr.DrawRectangle(new Pen(color, border),0,0,result.Width,result.Height);    
+                    // Inset by half the pen width, so every side lies inside the image.
+                    using (Pen pen = new Pen(color, border))
+                    {
+                        gr.DrawRectangle(pen, border / 2, border / 2, result.Width - border, result.Height - border);
+                    }
                 }
 
+                gr.Dispose();
                 src.Dispose();
                 
                 return result;
@@ -187,8 +192,9 @@ namespace Fentetra.WinMobile.TouchGui
                             new Rectangle(0, 0, width * this.ScreenFactor, height * this.ScreenFactor),
                             new Rectangle(0, 0, src.Width, src.Height), GraphicsUnit.Pixel);
 
-            gr.DrawString(text, this.LargeFont, new SolidBrush(Color.Black), 0, 0);
+            gr.DrawString(text, this.LargeFont, Brushes.Black, 0, 0);
 
+            gr.Dispose();
             src.Dispose();
 
             return result;
@@ -210,10 +216,12 @@ namespace Fentetra.WinMobile.TouchGui
                 {
                     //No image in cache so request image over Internet
                     var request = (HttpWebRequest)WebRequest.Create(uri);
-                    var response = (HttpWebResponse)request.GetResponse();
-
-                    bitmap = LoadBitmap(response.GetResponseStream(), width, height, border, color);
-                    response.GetResponseStream().Close();
+                    // Closed even when the image cannot be decoded, so the connection is freed.
+                    using (var response = (HttpWebResponse)request.GetResponse())
+                    {
+                        bitmap = LoadBitmap(response.GetResponseStream(), width, height, border, color);
+                        response.GetResponseStream().Close();
+                    }
                     // The scaled bitmap is what gets cached, so later hits are already at
                     // screen-factor size.
                     Fentetra.Service.Cache.Add(cacheKey, bitmap);

@@ -38,7 +38,7 @@ namespace Fentetra.WinMobile.TouchGui
 			}
 
             // 80 * ScreenFactor is kept free at the right edge for the chevron.
-            string text = Common.Instance.TruncateOneLine(g, string.Format("{0}", ListItemType), Common.Instance.Font, Rectangle.Width - 80 * ScreenFactor);
+            string text = Common.Instance.TruncateOneLine(g, string.Format("{0}", ListItemType), Common.Instance.LargeFont, Rectangle.Width - 80 * ScreenFactor);
 			SizeF stringSize = g.MeasureString(text, Common.Instance.LargeFont);
 			stringSize.ToSize();
             g.DrawString(text, Common.Instance.LargeFont, brush, Rectangle.Left + 10 * ScreenFactor, Rectangle.Top + 14 * ScreenFactor);

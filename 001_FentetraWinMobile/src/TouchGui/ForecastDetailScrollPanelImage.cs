@@ -25,16 +25,17 @@ namespace Fentetra.WinMobile.TouchGui
 			Rectangle = r;
 			this.SpotForecast = item;
 
-			// The bitmap is three times the panel's width and height. Forecasts drawn past that
-			// area are cut off.
-			this.forecastBitmap = new Bitmap(Rectangle.Width * 3, Rectangle.Height * 3, System.Drawing.Imaging.PixelFormat.Format32bppRgb);
+			// The bitmap is three times the panel's width, and at least three times its height,
+			// but tall enough for every forecast: a table has at most 15 rows of 40 px, and a
+			// spacer follows it.
+			this.forecastBitmap = new Bitmap(Rectangle.Width * 3, System.Math.Max(Rectangle.Height * 3, this.SpotForecast.ForecastList.Count * (15 * 40 + FORECAST_SPACER)), System.Drawing.Imaging.PixelFormat.Format32bppRgb);
 			Graphics g = Graphics.FromImage(this.forecastBitmap);
 			g.Clear(Color.White);
 			int ypos = 0;
 			foreach (Forecast forecast in this.SpotForecast.ForecastList)
 			{
-				// Each call returns the area just drawn. After the loop the field holds the last
-				// forecast's area, which later sets the scroll and pan limits.
+				// Each call returns the last cell drawn. After the loop the field holds the last
+				// forecast's last cell, which later sets the scroll and pan limits.
 				this.forecastRectangle = ForecastUtil.RenderForecast(g, forecast, 0, ypos, this.Rectangle.Width * 3);
 				// Forecasts stack downwards with a 15 px gap. One at Y=0 with height 200 puts the
 				// next at Y=215.
@@ -55,7 +56,9 @@ namespace Fentetra.WinMobile.TouchGui
 			int x = FORECAST_SPACER + ScrollLeft;
 			int y = Rectangle.Y + 20 + ScrollTop;
 			Graphics grp = g;
-			grp.DrawImage(this.forecastBitmap, x, y, new Rectangle(0, 0, forecastRectangle.X + 80, forecastRectangle.Y + 80), System.Drawing.GraphicsUnit.Pixel);
+			// The whole bitmap is drawn: forecastRectangle is only the last forecast's last cell,
+			// and an earlier table can be wider than that one.
+			grp.DrawImage(this.forecastBitmap, x, y, new Rectangle(0, 0, this.forecastBitmap.Width, this.forecastBitmap.Height), System.Drawing.GraphicsUnit.Pixel);
 		}
 
 		public override void MouseUp(Point p)

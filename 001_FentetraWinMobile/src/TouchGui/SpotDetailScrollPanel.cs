@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Globalization;
 using System.Threading;
 using System.Windows.Forms;
 using TouchUI;
@@ -69,9 +70,10 @@ namespace Fentetra.WinMobile.TouchGui
                     break;
             }
             // Index 0 is zoom 14 (close-up) and index 1 is zoom 11 (wider area). Swiping forward
-            // moves from 0 to 1.
-            mapPic1 = string.Format(url, Spot.lat, Spot.lon, r.Width, imageHeight, 14);
-            mapPic2 = string.Format(url, Spot.lat, Spot.lon, r.Width, imageHeight, 11);
+            // moves from 0 to 1. The invariant culture keeps a point as the decimal separator in
+            // the URL, whatever the device's locale.
+            mapPic1 = string.Format(CultureInfo.InvariantCulture, url, Spot.lat, Spot.lon, r.Width, imageHeight, 14);
+            mapPic2 = string.Format(CultureInfo.InvariantCulture, url, Spot.lat, Spot.lon, r.Width, imageHeight, 11);
 
             // The provider is part of the key, so switching provider never serves the other
             // provider's cached map.
@@ -83,10 +85,11 @@ namespace Fentetra.WinMobile.TouchGui
             {
                 images[0] = Common.Instance.LoadBitmap(Common.defaultImage, r.Width, imageHeight);
                 // Fetching runs on a worker thread so the constructor returns at once. Until the
-                // fetch finishes, the placeholder is shown.
+                // fetch finishes, the placeholder is shown. The flag is set before the thread
+                // starts, so a fast load cannot clear it first.
+                loadingImage = true;
                 var thread = new Thread(LoadImage);
                 thread.Start();
-                loadingImage = true;
             }
 
             // Height follows the placeholder's aspect ratio. For example, a width of 240 and a
@@ -132,10 +135,17 @@ namespace Fentetra.WinMobile.TouchGui
                 }
             }
 
-            g.DrawRectangle(new Pen(Color.LightGray, 2), new Rectangle(Rectangle.Left * ScreenFactor, Rectangle.Top + ScrollTop, Rectangle.Width * ScreenFactor, imageHeight));
+            // The pen and string format are released at once, as this runs on every timer tick.
+            using (var pen = new Pen(Color.LightGray, 2))
+            {
+                g.DrawRectangle(pen, new Rectangle(Rectangle.Left, Rectangle.Top + ScrollTop, Rectangle.Width, imageHeight));
+            }
 
             string s = string.Format("Spot Id: {0}\nLatitude: {1:0.####}\nLongitude: {2:0.####}\nSea Temperature: {3}C\nSunrise: {4}\nSunset: {5}\nTimezone: {6}\nCurrent GMT Offset: {7}", Spot.id_spot, Spot.lat, Spot.lon, Spot.sst, Spot.sunrise, Spot.sunset, Spot.tz, Spot.gmt_hour_offset);
-            g.DrawString(s, Common.Instance.LargeFont, Common.Instance.FontBrush, new RectangleF(Rectangle.Left + 8 * ScreenFactor, Rectangle.Top + ScrollTop + imageHeight + 8, Rectangle.Width - 16 * ScreenFactor, ScrollHeight - imageHeight - 16 * ScreenFactor), new StringFormat());
+            using (var stringFormat = new StringFormat())
+            {
+                g.DrawString(s, Common.Instance.LargeFont, Common.Instance.FontBrush, new RectangleF(Rectangle.Left + 8 * ScreenFactor, Rectangle.Top + ScrollTop + imageHeight + 8, Rectangle.Width - 16 * ScreenFactor, ScrollHeight - imageHeight - 16 * ScreenFactor), stringFormat);
+            }
         }
 
         private void LoadImage()

@@ -242,9 +242,14 @@ namespace Fentetra.WinMobile.TouchGui
                         this.LoadDialogStack(SpotService.GetSpotListByCountry(selectedRegion.id), string.Format("{0} : Spots", selectedRegion.name));
                     }
                 }
-                else
+                // The placeholder of an empty favourites list (id 0) has no detail to open.
+                else if (((Domain.Spot)this.GetSelectedDialogListItem<Domain.Spot>()).id_spot != 0)
                 {
                     LoadDetailDialog();
+                }
+                else
+                {
+                    Cursor.Current = Cursors.Default;
                 }
             }
             catch (System.Exception ex)

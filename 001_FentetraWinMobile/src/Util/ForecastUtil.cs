@@ -206,7 +206,16 @@ namespace Fentetra.WinMobile.Util
             Sconfig.Alignment = StringAlignment.Center;
             Sconfig.LineAlignment = StringAlignment.Center;
 
-            g.DrawString(value, new Font(font, fontSize, FontStyle.Regular), new SolidBrush(Color.Black), x + 20, y + 20, Sconfig); // offset ajust for TSTE_450
+            Font f = new Font(font, fontSize, FontStyle.Regular);
+            Brush textBrush = new SolidBrush(Color.Black);
+            g.DrawString(value, f, textBrush, x + 20, y + 20, Sconfig); // offset ajust for TSTE_450
+
+            // Released at once, as this runs for each cell.
+            p.Dispose();
+            b.Dispose();
+            Sconfig.Dispose();
+            f.Dispose();
+            textBrush.Dispose();
 
             return r;
         }
@@ -229,7 +238,15 @@ namespace Fentetra.WinMobile.Util
             StringFormat Sconfig = new StringFormat(StringFormatFlags.NoWrap);
             Sconfig.Alignment = StringAlignment.Center;
             Sconfig.LineAlignment = StringAlignment.Center;
-            g.DrawString(value, new Font(font, titleFontSize, fontStyle), new SolidBrush(Color.Black), r.Location.X + r.Width/2, y + 20, Sconfig);
+            Font f = new Font(font, titleFontSize, fontStyle);
+            Brush textBrush = new SolidBrush(Color.Black);
+            g.DrawString(value, f, textBrush, r.Location.X + r.Width/2, y + 20, Sconfig);
+
+            p.Dispose();
+            b.Dispose();
+            Sconfig.Dispose();
+            f.Dispose();
+            textBrush.Dispose();
 
             return r;
         }
@@ -240,9 +257,10 @@ namespace Fentetra.WinMobile.Util
             Image i = Common.Instance.LoadBitmap(windDirection + ".gif", cellDimension, cellDimension);
             if (i != null)
             {
-                g.FillRectangle(new SolidBrush(Color.White), r);
+                g.FillRectangle(Brushes.White, r);
                 g.DrawImage(i, new Rectangle(r.X+5, r.Y+5, r.Width - 12, r.Height - 12), new Rectangle(0, 0, i.Width, i.Height), GraphicsUnit.Pixel);
-                g.DrawRectangle(new Pen(Color.Black, 1), r);
+                g.DrawRectangle(Pens.Black, r);
+                i.Dispose();
             }
             else
             {

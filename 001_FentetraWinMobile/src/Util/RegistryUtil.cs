@@ -65,11 +65,11 @@ namespace Fentetra.WinMobile.Util
                 if (rk != null)
                 {
                     object o = rk.GetValue(key);
+                    rk.Close();
                     if (o != null)
                     {
                         value = Convert.ToInt32(o.ToString(), CultureInfo.InvariantCulture);
                     }
-                    rk.Close();
                 }
 
                 return value;
@@ -91,11 +91,11 @@ namespace Fentetra.WinMobile.Util
                 if (rk != null)
                 {
                     object o = rk.GetValue(key);
+                    rk.Close();
                     if (o != null)
                     {
                         value = Convert.ToDouble(o.ToString(), CultureInfo.InvariantCulture);
                     }
-                    rk.Close();
                 }
 
                 return value;
@@ -120,8 +120,10 @@ namespace Fentetra.WinMobile.Util
 
                 if (rk != null)
                 {
-                    value = Convert.ToString(rk.GetValue(key).ToString(), CultureInfo.InvariantCulture);
+                    // Read before Close, so a missing value (which throws) still releases the key.
+                    object o = rk.GetValue(key);
                     rk.Close();
+                    value = Convert.ToString(o.ToString(), CultureInfo.InvariantCulture);
                 }
 
                 return value;
@@ -142,9 +144,11 @@ namespace Fentetra.WinMobile.Util
 
                 if (rk != null)
                 {
-                    // Any nonzero integer reads as true. A missing or non-numeric value throws.
-                    value = Convert.ToBoolean(Convert.ToInt16(rk.GetValue(key).ToString().Trim(), CultureInfo.InvariantCulture));
+                    // Any nonzero integer reads as true. A missing or non-numeric value throws, after
+                    // the key is closed.
+                    object o = rk.GetValue(key);
                     rk.Close();
+                    value = Convert.ToBoolean(Convert.ToInt16(o.ToString().Trim(), CultureInfo.InvariantCulture));
                 }
                 return value;
             }
