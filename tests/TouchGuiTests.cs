@@ -207,6 +207,14 @@ namespace Fentetra.Tests
                 Color expected = ColourUtil.HexStringToColor(ColourUtil.GetRGBWind(gfs.Windspeed.Last().Value));
                 Assert.Equal(expected.ToArgb(), bitmap.GetPixel(15 + 448, 20 + 83).ToArgb());
                 Assert.Equal(Color.WhiteSmoke.ToArgb(), bitmap.GetPixel(15 + 3, 20 + 913).ToArgb());
+
+                // Panned as far as it goes, GFS's last cell (right edge 480) comes into the view.
+                for (int i = 0; i < 8; i++)
+                {
+                    forecastPanel.KeyUp(new KeyEventArgs(Keys.Left));
+                }
+                forecastPanel.Paint(g);
+                Assert.Equal(expected.ToArgb(), bitmap.GetPixel(15 - (480 - 120) + 448, 20 + 83).ToArgb());
             }
 
             TestEnvironment.Press(form, Keys.Back);

@@ -15,6 +15,7 @@ namespace Fentetra.WinMobile.TouchGui
 		const int FORECAST_SPACER = 15;
 		private int ScrollLeft;
 		private readonly Rectangle forecastRectangle;
+		private readonly int forecastRight;
 		private Bitmap forecastBitmap;
 
 		public SpotForecast SpotForecast { get; set; }
@@ -35,8 +36,10 @@ namespace Fentetra.WinMobile.TouchGui
 			foreach (Forecast forecast in this.SpotForecast.ForecastList)
 			{
 				// Each call returns the last cell drawn. After the loop the field holds the last
-				// forecast's last cell, which later sets the scroll and pan limits.
+				// forecast's last cell, which later sets the scroll limit. The pan limit is the
+				// right edge of the widest forecast, as an earlier one can be wider than the last.
 				this.forecastRectangle = ForecastUtil.RenderForecast(g, forecast, 0, ypos, this.Rectangle.Width * 3);
+				this.forecastRight = System.Math.Max(this.forecastRight, this.forecastRectangle.X + this.forecastRectangle.Width);
 				// Forecasts stack downwards with a 15 px gap. One at Y=0 with height 200 puts the
 				// next at Y=215.
 				ypos = this.forecastRectangle.Location.Y + this.forecastRectangle.Height + FORECAST_SPACER; 
@@ -79,11 +82,11 @@ namespace Fentetra.WinMobile.TouchGui
 			if (HorizontalGesture > 0)
 			{
                 ScrollLeft -= Rectangle.Width/4;
-                // Stops panning once the right edge of the last forecast sits half a panel width
+                // Stops panning once the right edge of the widest forecast sits half a panel width
                 // inside the view.
-                if (ScrollLeft < -(forecastRectangle.X + forecastRectangle.Width - Rectangle.Width / 2))
+                if (ScrollLeft < -(forecastRight - Rectangle.Width / 2))
 				{
-                    ScrollLeft = -(forecastRectangle.X + forecastRectangle.Width - Rectangle.Width / 2);
+                    ScrollLeft = -(forecastRight - Rectangle.Width / 2);
 				}
 			}
 		}
@@ -121,9 +124,9 @@ namespace Fentetra.WinMobile.TouchGui
 			else if (e.KeyCode == Keys.Left)
 			{
                 ScrollLeft -= Rectangle.Width / 4;
-                if (ScrollLeft < -(forecastRectangle.X + forecastRectangle.Width - Rectangle.Width / 2))
+                if (ScrollLeft < -(forecastRight - Rectangle.Width / 2))
 				{
-                    ScrollLeft = -(forecastRectangle.X + forecastRectangle.Width - Rectangle.Width / 2);
+                    ScrollLeft = -(forecastRight - Rectangle.Width / 2);
 				}
 			}
 			// Arrow keys are marked handled so the form does not also process them.
