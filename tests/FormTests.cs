@@ -46,7 +46,7 @@ namespace Fentetra.Tests
         [Fact]
         public void OptionsAreReadUnderTheKeysTheyAreSavedUnder()
         {
-            // Written as Setttings.menuItemSave_Click writes them.
+            // Written as Settings.menuItemSave_Click writes them.
             RegistryUtil.SaveValue(RegistryKeys.ForecastCacheHours, 0.5);
             RegistryUtil.SaveValue(RegistryKeys.SpotCacheDays, 7.0);
             RegistryUtil.SaveValue(RegistryKeys.Map, "Openstreetmap");
@@ -57,7 +57,7 @@ namespace Fentetra.Tests
             Assert.Equal(7.0, TestEnvironment.Get<double>(main, "SpotCacheDays"));
             Assert.Equal("Openstreetmap", TestEnvironment.Get<string>(main, "MapProvider"));
 
-            var options = new Setttings();
+            var options = new Settings();
             Assert.Equal("0.5", TestEnvironment.Get<ComboBox>(options, "comboBoxForecastCacheHours").SelectedItem);
         }
 

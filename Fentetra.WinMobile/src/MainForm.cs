@@ -402,10 +402,10 @@ namespace Fentetra.WinMobile
         private void menuItemSettingsDetail_Click(object sender, EventArgs e)
         {
             Cursor.Current = Cursors.WaitCursor;
-            Setttings form = null;
+            Settings form = null;
             try
             {
-                form = new Setttings();
+                form = new Settings();
                 form.Owner = this;
                 form.Show();
             }

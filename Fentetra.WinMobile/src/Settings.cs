@@ -9,7 +9,7 @@ namespace Fentetra.WinMobile
     /// <summary>
     /// Options form that reads and writes the cache durations and the map provider in the registry.
     /// </summary>
-    public class Setttings : Form
+    public class Settings : Form
     {
         private IContainer components;
         private MainMenu mainMenuSettings;
@@ -137,7 +137,7 @@ namespace Fentetra.WinMobile
             menuItemSave.Text = "Save";
             menuItemSave.Click += menuItemSave_Click;
             // 
-            // Setttings
+            // Settings
             // 
             AutoScaleDimensions = new System.Drawing.SizeF(96F, 96F);
             AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
@@ -150,7 +150,7 @@ namespace Fentetra.WinMobile
             Controls.Add(comboBoxForecastCacheHours);
             Controls.Add(labelForecastCache);
             Menu = mainMenuSettings;
-            Name = "Setttings";
+            Name = "Settings";
             Text = "Options";
             ResumeLayout(false);
         }
@@ -159,7 +159,7 @@ namespace Fentetra.WinMobile
         private readonly double spotCacheDays;
         private readonly string mapProvider = "Googlemaps";
 
-        public Setttings()
+        public Settings()
         {
             InitializeComponent();
             // On first run, the cache durations read as 0 but Map throws. The values read before
