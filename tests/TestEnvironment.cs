@@ -70,7 +70,7 @@ namespace Fentetra.Tests
 
         public static void Press(Form form, Keys key)
         {
-            Call(form, "MainForm_KeyUp", form, new KeyEventArgs(key));
+            Call(form, "TouchGuiForm_KeyUp", form, new KeyEventArgs(key));
         }
     }
 }

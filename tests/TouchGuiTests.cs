@@ -44,9 +44,9 @@ namespace Fentetra.Tests
 
         private static void Drag(TouchGuiForm form, Point from, Point to)
         {
-            TestEnvironment.Call(form, "MainForm_MouseDown", form, new MouseEventArgs(MouseButtons.Left, 1, from.X, from.Y, 0));
-            TestEnvironment.Call(form, "MainForm_MouseMove", form, new MouseEventArgs(MouseButtons.Left, 0, (from.X + to.X) / 2, (from.Y + to.Y) / 2, 0));
-            TestEnvironment.Call(form, "MainForm_MouseUp", form, new MouseEventArgs(MouseButtons.Left, 1, to.X, to.Y, 0));
+            TestEnvironment.Call(form, "TouchGuiForm_MouseDown", form, new MouseEventArgs(MouseButtons.Left, 1, from.X, from.Y, 0));
+            TestEnvironment.Call(form, "TouchGuiForm_MouseMove", form, new MouseEventArgs(MouseButtons.Left, 0, (from.X + to.X) / 2, (from.Y + to.Y) / 2, 0));
+            TestEnvironment.Call(form, "TouchGuiForm_MouseUp", form, new MouseEventArgs(MouseButtons.Left, 1, to.X, to.Y, 0));
         }
 
         private static Point Row(int line)

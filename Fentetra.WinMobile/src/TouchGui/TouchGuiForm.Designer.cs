@@ -107,15 +107,15 @@ namespace Fentetra.WinMobile.TouchGui
             this.Menu = this.mainMenu;
             this.Name = "TouchGuiForm";
             this.Text = "TouchUI Interface";
-            this.Deactivate += new System.EventHandler(this.MainForm_Deactivate);
-            this.Load += new System.EventHandler(this.MainForm_Load);
-            this.MouseUp += new System.Windows.Forms.MouseEventHandler(this.MainForm_MouseUp);
-            this.Activated += new System.EventHandler(this.MainForm_Activated);
-            this.MouseDown += new System.Windows.Forms.MouseEventHandler(this.MainForm_MouseDown);
-            this.KeyUp += new System.Windows.Forms.KeyEventHandler(this.MainForm_KeyUp);
-            this.Resize += new System.EventHandler(this.MainForm_Resize);
-            this.MouseMove += new System.Windows.Forms.MouseEventHandler(this.MainForm_MouseMove);
-            this.KeyDown += new System.Windows.Forms.KeyEventHandler(this.MainForm_KeyDown);
+            this.Deactivate += new System.EventHandler(this.TouchGuiForm_Deactivate);
+            this.Load += new System.EventHandler(this.TouchGuiForm_Load);
+            this.MouseUp += new System.Windows.Forms.MouseEventHandler(this.TouchGuiForm_MouseUp);
+            this.Activated += new System.EventHandler(this.TouchGuiForm_Activated);
+            this.MouseDown += new System.Windows.Forms.MouseEventHandler(this.TouchGuiForm_MouseDown);
+            this.KeyUp += new System.Windows.Forms.KeyEventHandler(this.TouchGuiForm_KeyUp);
+            this.Resize += new System.EventHandler(this.TouchGuiForm_Resize);
+            this.MouseMove += new System.Windows.Forms.MouseEventHandler(this.TouchGuiForm_MouseMove);
+            this.KeyDown += new System.Windows.Forms.KeyEventHandler(this.TouchGuiForm_KeyDown);
             this.ResumeLayout(false);
 
         }

@@ -43,7 +43,7 @@ namespace Fentetra.WinMobile.TouchGui
 
         #region Form Events
 
-        private void MainForm_Load(object sender, System.EventArgs e)
+        private void TouchGuiForm_Load(object sender, System.EventArgs e)
         {
             try
             {
@@ -204,16 +204,16 @@ namespace Fentetra.WinMobile.TouchGui
                 // The sender's type name includes its generic argument, so the list level is found
                 // from DialogList<GeographicArea>, <Country> or <Region>. Any other list, such as
                 // spots, opens the detail view.
-                bool item1 = sender.GetType().ToString().Contains("GeographicArea");
-                bool item2 = sender.GetType().ToString().Contains("Country");
-                bool item3 = sender.GetType().ToString().Contains("Region");
+                bool isGeographicAreaList = sender.GetType().ToString().Contains("GeographicArea");
+                bool isCountryList = sender.GetType().ToString().Contains("Country");
+                bool isRegionList = sender.GetType().ToString().Contains("Region");
 
-                if (item1)
+                if (isGeographicAreaList)
                 {
                     Domain.GeographicArea selectedGeographicArea = (Domain.GeographicArea)this.GetSelectedDialogListItem<Domain.GeographicArea>();
                     this.LoadDialogStack(CountryService.GetCountryList(selectedGeographicArea.id, true), string.Format("{0} : Countries", selectedGeographicArea.name));
                 }
-                else if (item2)
+                else if (isCountryList)
                 {
                     Domain.Country selectedCountry = (Domain.Country)this.GetSelectedDialogListItem<Domain.Country>();
                     List<Domain.Region> regionList = RegionService.GetRegionList(selectedCountry.id, true);
@@ -230,7 +230,7 @@ namespace Fentetra.WinMobile.TouchGui
                         this.LoadDialogStack(SpotService.GetSpotListByCountry(selectedCountry.id), string.Format("{0} : Spots", selectedCountry.name));
                     }
                 }
-                else if (item3)
+                else if (isRegionList)
                 {
                     Domain.Region selectedRegion = (Domain.Region)this.GetSelectedDialogListItem<Domain.Region>();
                     if (((DialogList<Domain.Region>)sender).SelectedLine != 0)
@@ -276,14 +276,14 @@ namespace Fentetra.WinMobile.TouchGui
             {
                 DialogList<Domain.Spot> dialog = (DialogList<Domain.Spot>)dialogStack.Last();
 
-                SpotDetailDialog detaild = new SpotDetailDialog(
+                SpotDetailDialog spotDetailDialog = new SpotDetailDialog(
                     Common.Instance.ScreenFactor,
                     Common.Instance.ClientRectangle,
                     dialog.SelectedLine + 1,
                     SpotService.GetSpot(dialog.DialogListItems[dialog.SelectedLine].id_spot, SpotCacheDays),
                     SpotCacheDays);
 
-                dialogStack.Add(detaild);
+                dialogStack.Add(spotDetailDialog);
                 this.SetNavigationText();
             }
 
@@ -327,8 +327,8 @@ namespace Fentetra.WinMobile.TouchGui
 
             if (dialogStack.Count > 0)
             {
-                // The root list shows "Home". actionLeftMenuItem_Click and MainForm_KeyUp compare
-                // against these exact strings.
+                // The root list shows "Home". actionLeftMenuItem_Click and TouchGuiForm_KeyUp
+                // compare against these exact strings.
                 if (dialogStack.Count == 1)
                 {
                     this.actionLeftMenuItem.Text = "Home";
@@ -464,7 +464,7 @@ namespace Fentetra.WinMobile.TouchGui
                 MessageBox.Show(ExceptionHelper.GetFormattedExceptionMessage(ex), "Error");
             }
         }
-        private void MainForm_Resize(object sender, System.EventArgs e)
+        private void TouchGuiForm_Resize(object sender, System.EventArgs e)
         {
             Common.Instance.ClientRectangle = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea;
 
@@ -480,7 +480,7 @@ namespace Fentetra.WinMobile.TouchGui
 
             this.Refresh();
         }
-        private void MainForm_KeyUp(object sender, System.Windows.Forms.KeyEventArgs e)
+        private void TouchGuiForm_KeyUp(object sender, System.Windows.Forms.KeyEventArgs e)
         {
             if (dialogStack != null)
             {
@@ -495,28 +495,28 @@ namespace Fentetra.WinMobile.TouchGui
                 dialogStack.Last().KeyUp(e);
             }
         }
-        private void MainForm_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
+        private void TouchGuiForm_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
         {
             if (dialogStack != null)
             {
                 dialogStack.Last().KeyDown(e);
             }
         }
-        private void MainForm_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
+        private void TouchGuiForm_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
         {
             if (dialogStack != null)
             {
                 dialogStack.Last().MouseDown(new System.Drawing.Point(e.X, e.Y));
             }
         }
-        private void MainForm_MouseMove(object sender, System.Windows.Forms.MouseEventArgs e)
+        private void TouchGuiForm_MouseMove(object sender, System.Windows.Forms.MouseEventArgs e)
         {
             if (dialogStack != null)
             {
                 dialogStack.Last().MouseMove(new System.Drawing.Point(e.X, e.Y));
             }
         }
-        private void MainForm_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
+        private void TouchGuiForm_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
         {
             if (dialogStack != null)
             {
@@ -530,14 +530,14 @@ namespace Fentetra.WinMobile.TouchGui
 
         #endregion
 
-        private void MainForm_Activated(object sender, System.EventArgs e)
+        private void TouchGuiForm_Activated(object sender, System.EventArgs e)
         {
             // The timer is paused while the form is in the background, which stops repainting, and
             // resumed on return.
             if (loaded) { this.timer.Enabled = true; }
         }
 
-        private void MainForm_Deactivate(object sender, System.EventArgs e)
+        private void TouchGuiForm_Deactivate(object sender, System.EventArgs e)
         {
             if (loaded) { this.timer.Enabled = false; }
         }
