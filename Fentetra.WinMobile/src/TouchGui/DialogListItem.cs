@@ -10,13 +10,13 @@ namespace Fentetra.WinMobile.TouchGui
 	/// </summary>
 	public class DialogListItem<T> : ScrollListItem
 	{
-		private readonly T ListItemType;
+		private readonly T ListItem;
 		private int Id;
 
-		public DialogListItem(int id, int screenFactor, T listItemType)
+		public DialogListItem(int id, int screenFactor, T listItem)
 		{
 			this.ScreenFactor = screenFactor;
-			this.ListItemType = listItemType;
+			this.ListItem = listItem;
 			Id = id;
 		}
 
@@ -38,9 +38,7 @@ namespace Fentetra.WinMobile.TouchGui
 			}
 
             // 80 * ScreenFactor is kept free at the right edge for the chevron.
-            string text = Common.Instance.TruncateOneLine(g, string.Format("{0}", ListItemType), Common.Instance.LargeFont, Rectangle.Width - 80 * ScreenFactor);
-			SizeF stringSize = g.MeasureString(text, Common.Instance.LargeFont);
-			stringSize.ToSize();
+            string text = Common.Instance.TruncateOneLine(g, string.Format("{0}", ListItem), Common.Instance.LargeFont, Rectangle.Width - 80 * ScreenFactor);
             g.DrawString(text, Common.Instance.LargeFont, brush, Rectangle.Left + 10 * ScreenFactor, Rectangle.Top + 14 * ScreenFactor);
 
 			// Chevron is 4 * ScreenFactor wide and 8 * ScreenFactor tall, centred vertically. With
