@@ -10,29 +10,28 @@ namespace Fentetra.Service.Util
 
         /// <summary>
         /// Builds "#RRGGBB" from three components, each rounded with Math.Round (banker's rounding:
-        /// 2.5 becomes 2). The two swaps cancel out, so the output order is still r, g, b.
-        /// Components must lie in 0..255. A larger value gives more than two hex digits, and a
-        /// negative one gives eight.
+        /// 2.5 becomes 2). Components must lie in 0..255. A larger value gives more than two hex
+        /// digits, and a negative one gives eight.
         /// </summary>
         public static String GetRGB(double r, double g, double b)
         {
-            int rInt = (int)Math.Round(g);
-            int gInt = (int)Math.Round(r);
+            int rInt = (int)Math.Round(r);
+            int gInt = (int)Math.Round(g);
             int bInt = (int)Math.Round(b);
 
-            String RGBs;
+            String rs;
             String gs;
             String bs;
 
-            RGBs = gInt.ToString("X");
-            gs = rInt.ToString("X");
+            rs = rInt.ToString("X");
+            gs = gInt.ToString("X");
             bs = bInt.ToString("X");
 
 
             // Pads to two digits, so 10 becomes "0A" rather than "A".
-            if (RGBs.Length < 2)
+            if (rs.Length < 2)
             {
-                RGBs = '0' + RGBs;
+                rs = '0' + rs;
             }
             if (gs.Length < 2)
             {
@@ -43,7 +42,7 @@ namespace Fentetra.Service.Util
                 bs = '0' + bs;
             }
 
-            string rgb = '#' + RGBs + gs + bs;
+            string rgb = '#' + rs + gs + bs;
 
 
             return rgb.ToUpper();
