@@ -132,7 +132,7 @@ namespace Fentetra.Tests
 
             // A swipe to the left on the map shows the wider map.
             var panel = TestEnvironment.Get<SpotDetailScrollPanel>(detail, "detailScrollPanel");
-            Assert.Contains("lat=52.493&lon=4.589&", TestEnvironment.Get<string>(panel, "mapPic1"));
+            Assert.Contains("lat=52.493&lon=4.589&", TestEnvironment.Get<string>(panel, "mapUrl1"));
             int width = detail.Rectangle.Width;
             Drag(form, new Point(width * 9 / 10, HeaderHeight + 10), new Point(width / 10, HeaderHeight + 10));
             Assert.Equal(1, TestEnvironment.Get<int>(panel, "currentImage"));

@@ -320,11 +320,11 @@ namespace Fentetra.Domain
             {
                 foreach (var item in items)
                 {
-                    var forecastractHours = Convert.ToDouble(item.Key, CultureInfo.InvariantCulture);
+                    var forecastHours = Convert.ToDouble(item.Key, CultureInfo.InvariantCulture);
                     // The invariant culture keeps English names on any phone, and the two-letter
                     // cut turns "Tue" into "Tu". Key "30" on a localtime of 11:30 lands on the
                     // next day at 17:30.
-                    var day = forecast.localtime.AddHours(forecastractHours).ToString("ddd", CultureInfo.InvariantCulture);
+                    var day = forecast.localtime.AddHours(forecastHours).ToString("ddd", CultureInfo.InvariantCulture);
                     forecast.DayDate.Add(item.Key, day.Substring(0, 2));
                 }
             }
@@ -340,8 +340,8 @@ namespace Fentetra.Domain
             {
                 foreach (var item in items)
                 {
-                    var forecastractHours = Convert.ToDouble(item.Key, CultureInfo.InvariantCulture);
-                    var hour = forecast.localtime.AddHours(forecastractHours).ToString("HH", CultureInfo.InvariantCulture);
+                    var forecastHours = Convert.ToDouble(item.Key, CultureInfo.InvariantCulture);
+                    var hour = forecast.localtime.AddHours(forecastHours).ToString("HH", CultureInfo.InvariantCulture);
                     forecast.Hour.Add(item.Key, hour + "h");
                 }
             }

@@ -32,9 +32,8 @@ namespace Fentetra.WinMobile.TouchGui
         private string cacheKeyMap1;
         private string cacheKeyMap2;
         private double mapCacheDays;
-        private readonly string mapPic1;
-        private readonly string mapPic2;
-        private readonly string mapPic3;
+        private readonly string mapUrl1;
+        private readonly string mapUrl2;
 
         public SpotDetailScrollPanel(int itemNo, int screenFactor, Rectangle r, Spot spot, double spotCacheDays)
         {
@@ -72,8 +71,8 @@ namespace Fentetra.WinMobile.TouchGui
             // Index 0 is zoom 14 (close-up) and index 1 is zoom 11 (wider area). Swiping forward
             // moves from 0 to 1. The invariant culture keeps a point as the decimal separator in
             // the URL, whatever the device's locale.
-            mapPic1 = string.Format(CultureInfo.InvariantCulture, url, Spot.lat, Spot.lon, r.Width, imageHeight, 14);
-            mapPic2 = string.Format(CultureInfo.InvariantCulture, url, Spot.lat, Spot.lon, r.Width, imageHeight, 11);
+            mapUrl1 = string.Format(CultureInfo.InvariantCulture, url, Spot.lat, Spot.lon, r.Width, imageHeight, 14);
+            mapUrl2 = string.Format(CultureInfo.InvariantCulture, url, Spot.lat, Spot.lon, r.Width, imageHeight, 11);
 
             // The provider is part of the key, so switching provider never serves the other
             // provider's cached map.
@@ -151,12 +150,12 @@ namespace Fentetra.WinMobile.TouchGui
         private void LoadImage()
         {
             // The close-up map loads first. loadingImage clears only after both maps are stored.
-            var b = Common.Instance.LoadBitmap(new Uri(mapPic1), Rectangle.Width, 200, 2, Color.DarkGray, cacheKeyMap1, mapCacheDays);
+            var b = Common.Instance.LoadBitmap(new Uri(mapUrl1), Rectangle.Width, 200, 2, Color.DarkGray, cacheKeyMap1, mapCacheDays);
             lock (images)
             {
                 images[0] = b;
             }
-            var b1 = Common.Instance.LoadBitmap(new Uri(mapPic2), Rectangle.Width, 200, 2, Color.DarkGray, cacheKeyMap2, mapCacheDays);
+            var b1 = Common.Instance.LoadBitmap(new Uri(mapUrl2), Rectangle.Width, 200, 2, Color.DarkGray, cacheKeyMap2, mapCacheDays);
             lock (images)
             {
                 images[1] = b1;
