@@ -86,8 +86,7 @@ namespace Fentetra.Domain
                 p2.Latitude = lat; 
                 p2.Longitude = lon;
                 Haversine hr = new Haversine();
-                var retVal = hr.Distance(p1, p2, DistanceType.Kilometers);
-                this.Distance = retVal;
+                this.Distance = hr.Distance(p1, p2, DistanceType.Kilometers);
                 this.Bearing = hr.Bearing(p1, p2);
                 this.Direction = hr.GetCompassDirection(Bearing);
             }
@@ -113,8 +112,7 @@ namespace Fentetra.Domain
                 p2.Latitude = lat;
                 p2.Longitude = lon;
                 Haversine hr = new Haversine();
-                var retVal = hr.Distance(p1, p2, DistanceType.Kilometers);
-                this.Distance = retVal;
+                this.Distance = hr.Distance(p1, p2, DistanceType.Kilometers);
                 this.Bearing = hr.Bearing(p1, p2);
                 this.Direction = hr.GetCompassDirection(Bearing);
             }

@@ -14,7 +14,7 @@ namespace Fentetra.Service
         public static AppVersion GetAppVersion()
         {
 
-            string cachedFileName = string.Format("GetAppVersion.txt");
+            string cachedFileName = "GetAppVersion.txt";
             string cachedJson = Cache.Get(cachedFileName, TimeSpan.FromMinutes(CACHE_TIMESPAN_MINUTES));
             if (string.IsNullOrEmpty(cachedJson))
             {

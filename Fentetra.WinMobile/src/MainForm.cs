@@ -325,7 +325,7 @@ namespace Fentetra.WinMobile
                         {
                             key.SetValue(
                     appName,
-                                string.Format("#NETCF_AGL_BASE_"));
+                                "#NETCF_AGL_BASE_");
                         }
                     }
                 }

@@ -29,8 +29,6 @@ namespace Fentetra.WinMobile.TouchGui
 
             int size = Math.Max(Screen.PrimaryScreen.Bounds.Width, Screen.PrimaryScreen.Bounds.Height);
 
-            var systemSettings = SystemSettings.Platform;
-
             if(size > 400 )
             {
                 this.ScreenFactor = 2;
@@ -38,7 +36,7 @@ namespace Fentetra.WinMobile.TouchGui
             }
 
             // TouchDevice is true only on the PocketPC platform.
-            this.TouchDevice = systemSettings == WinCEPlatform.PocketPC;
+            this.TouchDevice = SystemSettings.Platform == WinCEPlatform.PocketPC;
             // The paint buffers are square with the longer screen side, so they still fit after
             // the screen rotates.
             this.PaintBitmap = new Bitmap(size, size);

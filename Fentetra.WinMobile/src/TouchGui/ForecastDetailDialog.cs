@@ -28,7 +28,7 @@ namespace Fentetra.WinMobile.TouchGui
             // panel fills the whole rectangle. At factor 2 the strip is 48 pixels high.
             if (Common.Instance.TouchDevice)
             {
-                this.headerHeight = (int)(24 * screenFactor);
+                this.headerHeight = 24 * screenFactor;
             }
             this.ScreenFactor = screenFactor;
             this.Rectangle = r;

@@ -58,10 +58,9 @@ namespace Fentetra.WinMobile.TouchGui
 			// ScrollLeft is never positive, so the image only shifts left of the 15 px margin.
 			int x = FORECAST_SPACER + ScrollLeft;
 			int y = Rectangle.Y + 20 + ScrollTop;
-			Graphics grp = g;
 			// The whole bitmap is drawn: forecastRectangle is only the last forecast's last cell,
 			// and an earlier table can be wider than that one.
-			grp.DrawImage(this.forecastBitmap, x, y, new Rectangle(0, 0, this.forecastBitmap.Width, this.forecastBitmap.Height), System.Drawing.GraphicsUnit.Pixel);
+			g.DrawImage(this.forecastBitmap, x, y, new Rectangle(0, 0, this.forecastBitmap.Width, this.forecastBitmap.Height), System.Drawing.GraphicsUnit.Pixel);
 		}
 
 		public override void MouseUp(Point p)

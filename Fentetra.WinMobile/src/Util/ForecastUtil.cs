@@ -68,7 +68,6 @@ namespace Fentetra.WinMobile.Util
         {
             if (items != null && items.Count > 0)
             {
-                int i =1 ;
                 int curX = xStart;
                 int curY = rectangle.Location.Y + rectangle.Height; // Top = Top + Old Height
 
@@ -82,8 +81,6 @@ namespace Fentetra.WinMobile.Util
                     rectangle = DrawTableRowCell(g, item.Value, curX, curY, Color.White);
                     curX = rectangle.X + rectangle.Width;
                     curY = rectangle.Location.Y;
-
-                    i++;
                     if (curX > maxWidth - cellDimension)
                     {
                         break;
@@ -98,7 +95,6 @@ namespace Fentetra.WinMobile.Util
         {
             if (items != null && items.Count > 0)
             {
-                int i = 1;
                 int curX = xStart;
                 int curY = rectangle.Location.Y + rectangle.Height; // Top = Top + Old Height
 
@@ -112,8 +108,6 @@ namespace Fentetra.WinMobile.Util
                     rectangle = DrawTableRowCell(g, Convert.ToInt32(Math.Round(item.Value), CultureInfo.InvariantCulture), curX, curY, GetBackgroundColor(item.Value, forecastItem));
                     curX = rectangle.X + rectangle.Width;
                     curY = rectangle.Location.Y;
-
-                    i++;
                     if (curX > maxWidth - cellDimension )
                     {
                         break;
@@ -128,7 +122,6 @@ namespace Fentetra.WinMobile.Util
         {
             if (items != null && items.Count > 0)
             {
-                int i = 1;
                 int curX = xStart;
                 int curY = rectangle.Location.Y + rectangle.Height; // Top = Top + Old Height
 
@@ -142,8 +135,6 @@ namespace Fentetra.WinMobile.Util
                     rectangle = DrawTableRowCell(g, (item.Value == "0" ? "" : item.Value), curX, curY, (string.IsNullOrEmpty(item.Value) ? Color.White : GetBackgroundColor(Convert.ToDouble(item.Value, CultureInfo.InvariantCulture), forecastItem)));
                     curX = rectangle.X + rectangle.Width;
                     curY = rectangle.Location.Y;
-
-                    i++;
                     if (curX > maxWidth - cellDimension )
                     {
                         break;
@@ -158,7 +149,6 @@ namespace Fentetra.WinMobile.Util
         {
             if (items != null && items.Count > 0)
             {
-                int i = 1;
                 int curX = xStart;
                 int curY = rectangle.Location.Y + rectangle.Height; // Top = Top + Old Height
                 
@@ -172,8 +162,6 @@ namespace Fentetra.WinMobile.Util
                     rectangle = DrawTableRowImage(g, item.Value, curX, curY);
                     curX = rectangle.X + rectangle.Width;
                     curY = rectangle.Location.Y;
-
-                    i++;
                     if (curX > maxWidth - cellDimension)
                     {
                         break;
@@ -191,29 +179,27 @@ namespace Fentetra.WinMobile.Util
 
         private static Rectangle DrawTableRowCell(Graphics g, string value, int x, int y, Color bgColor)
         {
-            // RGB Color
-            Color pen = bgColor;
             Pen p = new Pen(Color.Black);
             Rectangle r = new Rectangle(x, y, cellDimension, cellDimension);
             g.DrawRectangle(p, r);
 
-            Brush b = new SolidBrush(pen);
+            Brush b = new SolidBrush(bgColor);
             Rectangle t = new Rectangle(x + 1, y + 1, cellDimension - 1, cellDimension - 1);
             g.FillRectangle(b, t);
 
             // Agregar StringFormat para centrar el texto
-            StringFormat Sconfig = new StringFormat();
-            Sconfig.Alignment = StringAlignment.Center;
-            Sconfig.LineAlignment = StringAlignment.Center;
+            StringFormat stringFormat = new StringFormat();
+            stringFormat.Alignment = StringAlignment.Center;
+            stringFormat.LineAlignment = StringAlignment.Center;
 
             Font f = new Font(font, fontSize, FontStyle.Regular);
             Brush textBrush = new SolidBrush(Color.Black);
-            g.DrawString(value, f, textBrush, x + 20, y + 20, Sconfig); // offset ajust for TSTE_450
+            g.DrawString(value, f, textBrush, x + 20, y + 20, stringFormat); // offset ajust for TSTE_450
 
             // Released at once, as this runs for each cell.
             p.Dispose();
             b.Dispose();
-            Sconfig.Dispose();
+            stringFormat.Dispose();
             f.Dispose();
             textBrush.Dispose();
 
@@ -224,27 +210,25 @@ namespace Fentetra.WinMobile.Util
         {
             w = w + 5; // for a narowwer screen
 
-            // RGB Color
-            Color pen = Color.WhiteSmoke;
             Pen p = new Pen(Color.Black);
             Rectangle r = new Rectangle(x, y, w, h);
             g.DrawRectangle(p, r);
 
-            Brush b = new SolidBrush(pen);
+            Brush b = new SolidBrush(Color.WhiteSmoke);
             Rectangle t = new Rectangle(x + 1, y + 1, w - 1, h - 1);
             g.FillRectangle(b, t);
 
             // Agregar StringFormat para centrar el texto
-            StringFormat Sconfig = new StringFormat(StringFormatFlags.NoWrap);
-            Sconfig.Alignment = StringAlignment.Center;
-            Sconfig.LineAlignment = StringAlignment.Center;
+            StringFormat stringFormat = new StringFormat(StringFormatFlags.NoWrap);
+            stringFormat.Alignment = StringAlignment.Center;
+            stringFormat.LineAlignment = StringAlignment.Center;
             Font f = new Font(font, titleFontSize, fontStyle);
             Brush textBrush = new SolidBrush(Color.Black);
-            g.DrawString(value, f, textBrush, r.Location.X + r.Width/2, y + 20, Sconfig);
+            g.DrawString(value, f, textBrush, r.Location.X + r.Width/2, y + 20, stringFormat);
 
             p.Dispose();
             b.Dispose();
-            Sconfig.Dispose();
+            stringFormat.Dispose();
             f.Dispose();
             textBrush.Dispose();
 

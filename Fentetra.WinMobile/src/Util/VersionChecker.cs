@@ -23,8 +23,7 @@ namespace Fentetra.WinMobile.Util
         {
             Domain.AppVersion appVersion = AppService.GetAppVersion();
             // Only major and minor come from the service, so build and revision are always 0.
-            var version = new Version(appVersion.Major, appVersion.Minor, 0, 0);
-            return version;
+            return new Version(appVersion.Major, appVersion.Minor, 0, 0);
         }
 
         public static string GetVersionString(Version version)
